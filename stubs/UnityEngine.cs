@@ -90,7 +90,7 @@ namespace UnityEngine
         public static int targetFrameRate;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
         public static RuntimePlatform platform = RuntimePlatform.Android;
-        public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "BakingCat");
+        public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "BakingCat");
         public static event Action quitting;
         public static void Quit() => quitting?.Invoke();
     }
