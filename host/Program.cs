@@ -59,11 +59,17 @@ static string Status(Scene s)
         .Where(o => o.activeInHierarchy && o != s.gm.mainCamObj).Select(o => o.name);
     var texts = fields.Where(f => f.FieldType == typeof(Text)).Select(f => (Text)f.GetValue(s.gm))
         .Where(t => t.transform.parent != null && t.gameObject.activeInHierarchy).Select(t => t.gameObject.name + " \"" + t.text.Replace("\n", "\\n") + "\"");
-    var status = "[" + string.Join(" ", shown) + "] " + string.Join(" ", texts) + (s.purrfect.gameObject.activeSelf ? " " + s.purrfect.GetComponent<Text>().text : "") +
-        "\nscore " + s.cat.score + ", best " + s.saveLoad.bestscore + ", coins " + s.saveLoad.coin;
+    var status = "[" + string.Join(" ", shown) + "]" + string.Concat(texts.Select(t => " " + t)) + (s.purrfect.gameObject.activeSelf ? " " + s.purrfect.GetComponent<Text>().text : "") +
+        (s.gm.achievePanel.activeSelf ? " achievePanel scale " + s.gm.achievePanel.transform.localScale.x.ToString("F2") : "") +
+        (s.gm.selectPanel.activeSelf ? "\ncats " + Marks(s.gm.catContents, 3) + ", accessories " + Marks(s.gm.accContents, 2) + " (* chosen, o open, - locked)" : "") +
+        "\nscore " + s.cat.score + ", best " + s.saveLoad.bestscore + ", coins " + s.saveLoad.coin + ", camera " + Camera.main.orthographicSize.ToString("F2");
     var cat = s.cat.transform.position;
     var next = s.breads.breads.Where(b => b.position.x >= cat.x).OrderBy(b => b.position.x).FirstOrDefault();
     if (s.cat.playing && next != null)
         status += $", cat height {cat.y:F1}, next bread in {next.position.x - cat.x:F1} with its gap at {next.position.y:F1}";
     return status;
 }
+
+// 목록의 표시: 선택됨, 열림, 잠김
+static string Marks(Transform list, int lockChild) => string.Concat(Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i))
+    .Select(e => e.GetChild(lockChild).gameObject.activeSelf ? '-' : e.GetChild(1).gameObject.activeSelf ? '*' : 'o'));

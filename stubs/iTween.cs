@@ -20,7 +20,6 @@ public class iTween : MonoBehaviour
     /// <summary>Scales target from its current scale to "scale" over "time" seconds.</summary>
     public static void ScaleTo(GameObject target, Hashtable args)
     {
-        Stop(target);
         var tween = target.AddComponent<iTween>();
         tween.from = target.transform.localScale;
         tween.to = (Vector3)args["scale"];
