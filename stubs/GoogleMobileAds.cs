@@ -9,11 +9,7 @@ namespace GoogleMobileAds.Api
 
     public class AdRequest { }
 
-    public class Reward : EventArgs
-    {
-        public string Type;
-        public double Amount;
-    }
+    public class Reward : EventArgs { }
 
     public class BannerView
     {
@@ -60,7 +56,7 @@ namespace GoogleMobileAds.Api
         {
             loaded = false;
             UnityEngine.Debug.Log("[Ads] rewarded ad shown");
-            OnUserEarnedReward?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+            OnUserEarnedReward?.Invoke(this, new Reward());
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }
