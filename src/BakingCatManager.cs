@@ -636,6 +636,7 @@ public class BakingCatManager : MonoBehaviour
     {
         shareScoreText.text = "SCORE " + _cM.score.ToString(); // 스샷 쳐질곳에 스코어 넣어주기
         yield return new WaitForEndOfFrame();
+        if (captureTexture != null) Destroy(captureTexture); // 이전 캡쳐 텍스쳐 해제
         captureTexture = GetRTPixels(captureCamera.targetTexture); // 캡쳐 시행 전역변수에 캡쳐잡아넣기
     }
 

@@ -174,6 +174,7 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public static void Destroy(Component component) => component.gameObject.components.Remove(component);
+        public static void Destroy(Texture texture) => texture.destroyed = true;
     }
 
     public class Transform : Component
@@ -222,6 +223,8 @@ namespace UnityEngine
     public class Texture
     {
         public int width, height;
+        /// <summary>Set by Destroy, where the engine frees the texture's memory.</summary>
+        public bool destroyed;
     }
 
     public class RenderTexture : Texture

@@ -132,6 +132,7 @@ public class ReviveAndResultTests
     {
         var s = Game.Start();
         Game.LoseRound(s);
+        var firstCapture = s.gm.captureTexture;
         s.gm.showRewardAd();
         Assert.True(s.gm.playPanel.activeSelf);
         Assert.False(s.gm.continuePanel2.activeSelf);
@@ -139,6 +140,8 @@ public class ReviveAndResultTests
         Assert.Equal(1, s.saveLoad.reviveCount);
         Game.Wait(2.5);
         Assert.True(s.gm.resultPanel.activeSelf);
+        Assert.True(firstCapture.destroyed);
+        Assert.False(s.gm.captureTexture.destroyed);
     }
 
     [Fact]
