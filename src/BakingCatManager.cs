@@ -237,12 +237,13 @@ public class BakingCatManager : MonoBehaviour
         DrawBestScore(); // 최고 점수 그림
         DrawCoin(); // 코인 그림
 
-        // The first launch counts as one attendance day here; the date check below can add another
-        // on the same launch.
+        // The first launch counts as one attendance day here and marks today as played, so the date
+        // check below does not add another on the same launch.
         if (saveLoad.firstPlay == true) // 처음 플레이면
         {
             saveLoad.firstPlay = false;
             saveLoad.attendanceCount += 1; // 첫판도 출석일수에 체크해야함
+            saveLoad.lastPlayDate = System.DateTime.Now.Date;
             saveLoad.Save(); // 저장
         }
 
