@@ -281,7 +281,7 @@ public class BakingCatManager : MonoBehaviour
         }
 
 
-        // 앱 재접속 出석일수
+        // 앱 재접속 출석일수
         if (saveLoad.lastPlayDate < System.DateTime.Now.Date) // 만약 접속일짜와 현재의 날짜가 바뀌었다면
         { // 출석계산
             Debug.Log(saveLoad.lastPlayDate);
@@ -553,7 +553,7 @@ public class BakingCatManager : MonoBehaviour
         Camera.main.orthographicSize = mainOthoSize;
 
 
-        // 앱 재접속 出석일수
+        // 앱 재접속 출석일수
         if (saveLoad.lastPlayDate < System.DateTime.Now.Date) // 해당 한 판이 끝나고도 날짜가 다르다면 (또는 처음 접속이라면)
         { // 출석계산
             saveLoad.lastPlayDate = System.DateTime.Now.Date;
