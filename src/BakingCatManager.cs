@@ -197,18 +197,18 @@ public class BakingCatManager : MonoBehaviour
     /// </summary>
     public static Vector2 GetAspectRatio(int x, int y) // 비율 구하기
     {
-        float ratio = (float)x / (float)y; // 비율계산
+        float ratio = (float)x / y; // 비율계산
         int j = 0;
         while (true) // 정수비 되는 값 찾기
         {
             j++;
             // Rounding to two decimals lets near-integer products count as integers, so screen
             // sizes slightly off an exact ratio still match.
-            var multipliedValue = System.Math.Round(ratio * (j), 2);
-            if (multipliedValue == Mathf.RoundToInt(ratio * (j)))
+            var multipliedValue = System.Math.Round(ratio * j, 2);
+            if (multipliedValue == Mathf.RoundToInt(ratio * j))
                 break;
         }
-        return new Vector2((float)System.Math.Round(ratio * (j), 2), (float)(j));
+        return new Vector2((float)System.Math.Round(ratio * j, 2), j);
     }
 
     void DrawCoin() // 코인 그리기
