@@ -991,7 +991,7 @@ public class BakingCatManager : MonoBehaviour
             if (saveLoad.player_opened[i])
             {
                 catContents.GetChild(i).GetChild(3).gameObject.SetActive(false); // lockbtn false
-                if ((saveLoad.currentPlayer == i))
+                if (saveLoad.currentPlayer == i)
                 {
                     catContents.GetChild(i).GetChild(1).gameObject.SetActive(true); // selectedbtn true
                 }
@@ -1070,7 +1070,7 @@ public class BakingCatManager : MonoBehaviour
             if (saveLoad.acc_opened[i])
             {
                 accContents.GetChild(i).GetChild(2).gameObject.SetActive(false); // buybtn false
-                if ((saveLoad.currentAcc == i))
+                if (saveLoad.currentAcc == i)
                 {
                     accContents.GetChild(i).GetChild(1).gameObject.SetActive(true); // selectedbtn true
                 }
